@@ -149,7 +149,7 @@ public class NetworkServerDedicated : MonoBehaviour
         }
     }
 
-    private void PistaOk()
+    public void PistaOk()
     {
         // for cada carro que estiver na pista
         GameObject[] carros = GameObject.FindGameObjectsWithTag("carro");
@@ -284,7 +284,7 @@ public class NetworkServerDedicated : MonoBehaviour
             Principal.nPista = Principal.nomesPistas.Length - 1;
     }
 
-    private void PistaProxima()
+    public void PistaProxima()
     {
         Principal.nPista++;
 
