@@ -64,7 +64,7 @@ public static class Program
         }
     }
 
-    static void Segura(string tecla, bool segura)
+    public static void Segura(string tecla, bool segura)
     {
         KeyCode key;
         bool ehTecla = Enum.TryParse(tecla, out key);
@@ -75,7 +75,7 @@ public static class Program
     }
 
     /// <summary>The mouse goes down on the object for a frame, then its button or OnMouseUp runs.</summary>
-    static void Clica(GameObject objeto)
+    public static void Clica(GameObject objeto)
     {
         Input.mousePosition = objeto.transform.position;
         Input.mouseButtonDown = true;

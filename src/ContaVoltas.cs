@@ -33,6 +33,9 @@ public class ContaVoltas : MonoBehaviour
 
     public void CalculaProximaVolta()
     {
+        // No track loaded yet: a network car can join before the first track is shown.
+        if (Pista.CaminhoPista[0] == null) return;
+
         float dir = Pista.iniDir * Mathf.Deg2Rad;
         float dx = transform.localPosition.x - Pista.CaminhoPista[0].left;
         float dz = transform.localPosition.z - Pista.CaminhoPista[0].Top;
