@@ -18,11 +18,14 @@ namespace UnityEngine
 
         public string name { get; set; }
 
+        // A component goes with its game object.
+        internal virtual bool Destroyed { get { return destroyed; } }
+
         // A destroyed object compares equal to null, as the game's "instance == null" checks expect.
         public static bool operator ==(Object a, Object b)
         {
-            bool aNull = (object)a == null || a.destroyed;
-            bool bNull = (object)b == null || b.destroyed;
+            bool aNull = (object)a == null || a.Destroyed;
+            bool bNull = (object)b == null || b.Destroyed;
             return aNull || bNull ? aNull && bNull : ReferenceEquals(a, b);
         }
 
@@ -171,6 +174,7 @@ namespace UnityEngine
     public class Component : Object
     {
         public GameObject gameObject { get; internal set; }
+        internal override bool Destroyed { get { return (object)gameObject != null && gameObject.destroyed; } }
         public Transform transform { get { return gameObject.transform; } }
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
         public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
