@@ -122,12 +122,22 @@ public static class Cenas
         Com<TextMesh>("posicao", status);
 
         var mapa = Novo("mapa2");
-        var mapas = mapa.AddComponent<ChangeMap>().mapas = new[] { Novo("mapa (1)", mapa), Novo("mapa (2)", mapa), Novo("mapa (3)", mapa) };
+        var mapas = mapa.AddComponent<ChangeMap>().mapas = new[] { Vista("mapa (1)", mapa), Vista("mapa (2)", mapa), Vista("mapa (3)", mapa) };
         mapas[1].SetActive(false);
         mapas[2].SetActive(false);
         Chao("asfalto");
         Chao("grama");
         return objeto;
+    }
+
+    /// <summary>
+    /// Something seen on screen: a renderer with its own material.
+    /// </summary>
+    static GameObject Vista(string nome, GameObject pai)
+    {
+        var vista = Com<MeshRenderer>(nome, pai);
+        vista.material = new Material(nome);
+        return vista.gameObject;
     }
 
     static void Corrida()
@@ -254,9 +264,8 @@ public static class Cenas
 
     static GameObject Opcao(string nome, float x, float y, bool clicavel)
     {
-        var opcao = Novo(nome);
+        var opcao = Vista(nome, null);
         opcao.transform.localPosition = new Vector3(x, y, 0);
-        opcao.AddComponent<MeshRenderer>().material = new Material(nome);
         if (clicavel) opcao.AddComponent<Collider>();
         return opcao;
     }

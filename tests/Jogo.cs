@@ -29,7 +29,7 @@ static class Jogo
         NetworkEventos.serverLocation = "localhost";
         Input.held.Clear();
         GUI.held.Clear();
-        Input.acceleration = Vector3.zero;
+        Input.acceleration = new Vector3();
         EngineLoop.Load(cena);
         Cenas.Quadro();
     }

@@ -23,7 +23,6 @@ namespace UnityEngine.Networking
     public class NetworkBehaviour : MonoBehaviour
     {
         public bool isServer { get; internal set; }
-        public bool isClient { get; internal set; }
         public bool isLocalPlayer { get; internal set; }
 
         /// <summary>Called on the player that this process owns, when it is spawned.</summary>
@@ -120,7 +119,7 @@ namespace UnityEngine.Networking
             players.Add(player);
             foreach (NetworkBehaviour b in player.GetComponents<NetworkBehaviour>())
             {
-                b.isServer = b.isClient = true;
+                b.isServer = true;
                 b.isLocalPlayer = joining == owner;
                 if (b.isLocalPlayer)
                     b.OnStartLocalPlayer();
