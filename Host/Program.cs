@@ -96,7 +96,7 @@ public static class Program
     static void Tela()
     {
         Console.WriteLine("scene " + EngineLoop.scene);
-        if (Principal.nomesPistas != null) Console.WriteLine("  track " + Principal.nomesPistas[Principal.nPista] + ", laps " + Principal.voltas);
+        if (GameObject.Find("pista") != null) Console.WriteLine("  track " + Principal.nomesPistas[Principal.nPista] + ", laps " + Principal.voltas);
         foreach (Transform t in UnityEngine.Object.FindObjectsOfType<Transform>())
         {
             var g = t.gameObject;
