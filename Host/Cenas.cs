@@ -27,9 +27,8 @@ public static class Cenas
     {
         var grama = GameObject.Find("grama");
         var asfalto = GameObject.Find("asfalto");
-        foreach (var roda in UnityEngine.Object.FindObjectsOfType<WheelCollider>())
+        foreach (var roda in grama == null ? new WheelCollider[0] : UnityEngine.Object.FindObjectsOfType<WheelCollider>())
         {
-            if (grama == null) break;
             var p = roda.transform.position;
             int x = (int)Math.Round(p.x / 45), y = (int)Math.Round(-p.z / 45);
             bool naPista = x >= 0 && y >= 0 && x < Pista.cols && y < Pista.rows && Pista.PQuads[x, y] > ' ';
