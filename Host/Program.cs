@@ -25,7 +25,7 @@ public static class Program
             switch (p[0])
             {
                 case "frames": Quadros(int.Parse(arg)); break;
-                case "key": Segura(arg, true); Quadros(1); Segura(arg, false); Quadros(1); break;
+                case "key": Tecla(arg); break;
                 case "hold": Segura(arg, true); break;
                 case "release": Segura(arg, false); break;
                 case "tilt":
@@ -62,6 +62,15 @@ public static class Program
             int espera = i * 20 - (int)relogio.ElapsedMilliseconds;
             if (espera > 0) Thread.Sleep(espera);
         }
+    }
+
+    /// <summary>Presses and releases a key: held for a frame, released for a frame.</summary>
+    public static void Tecla(string tecla)
+    {
+        Segura(tecla, true);
+        Quadros(1);
+        Segura(tecla, false);
+        Quadros(1);
     }
 
     public static void Segura(string tecla, bool segura)

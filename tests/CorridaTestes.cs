@@ -58,10 +58,8 @@ public class CorridaTestes
         Program.Segura("DownArrow", false);
         Assert.True(corpo.transform.position.x > x + 1); // reverse at a stop
 
-        Program.Segura("R", true);
-        Jogo.Quadros(1);
-        Program.Segura("R", false);
-        Jogo.Quadros(2);
+        Program.Tecla("R");
+        Jogo.Quadros(1); // the car turns over on the step after the release
         Assert.InRange(corpo.transform.rotation.eulerAngles.z, 179.9f, 180.1f);
     }
 
@@ -137,24 +135,15 @@ public class CorridaTestes
         var mapas = GameObject.Find("mapa2").GetComponent<ChangeMap>().mapas;
         foreach (int mostrado in new[] { 1, 2, 0 })
         {
-            Program.Segura("M", true);
-            Jogo.Quadros(1);
-            Program.Segura("M", false);
-            Jogo.Quadros(1);
+            Program.Tecla("M");
             Assert.Equal(new[] { mostrado == 0, mostrado == 1, mostrado == 2 }, mapas.Select(m => m.activeSelf));
         }
 
         var camera = GameObject.Find("CameraLivre").transform;
         float z = camera.position.z;
-        Program.Segura("W", true);
-        Jogo.Quadros(1);
-        Program.Segura("W", false);
-        Jogo.Quadros(1);
+        Program.Tecla("W");
         Assert.InRange(camera.position.z - z, 0.19f, 0.21f);
-        Program.Segura("RightArrow", true);
-        Jogo.Quadros(1);
-        Program.Segura("RightArrow", false);
-        Jogo.Quadros(1);
+        Program.Tecla("RightArrow");
         Assert.InRange(camera.rotation.eulerAngles.y, 0.99f, 1.01f);
 
         var pose = Jogador().GetComponent<TransformPosition>();

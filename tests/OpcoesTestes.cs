@@ -23,10 +23,7 @@ public class OpcoesTestes
         Jogo.Quadros(1);
         Assert.InRange(GameObject.Find("opcao_quadrado_y").transform.position.x, 0.44f, 0.46f);
         Assert.InRange(GameObject.Find("opcao_quadrado_x").transform.position.x, 0.89f, 0.91f);
-        Program.Segura("Return", true);
-        Jogo.Quadros(1);
-        Program.Segura("Return", false);
-        Jogo.Quadros(1);
+        Program.Tecla("Return");
         Assert.Equal("menu", EngineLoop.scene);
 
         Jogo.Carrega("opcoes");

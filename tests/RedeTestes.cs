@@ -170,10 +170,7 @@ public class RedeTestes
         var host = CriaServidor();
         Clica("menu_ok");
         Assert.True(Jogo.Ate(() => Principal.Valendo, 5));
-        Program.Segura("Escape", true);
-        Jogo.Quadros(1);
-        Program.Segura("Escape", false);
-        Jogo.Quadros(1);
+        Program.Tecla("Escape");
         Assert.False(host.syncGameStarted);
         Assert.False(Principal.Valendo);
         Assert.True(Jogo.Pega<Camera>("CameraNetwork").enabled);
