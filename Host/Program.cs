@@ -16,7 +16,13 @@ public static class Program
     public static void Main(string[] args)
     {
         Cenas.Registra();
+        if (args.Length == 0 || !EngineLoop.scenes.Contains(args[0]))
+        {
+            Console.WriteLine("usage: dotnet run --project Host -- " + string.Join("|", EngineLoop.scenes) + " [args]");
+            Environment.Exit(1);
+        }
         EngineLoop.Load(args[0]);
+        Quadros(1);
         string linha;
         while ((linha = Console.ReadLine()) != null)
         {
@@ -35,7 +41,8 @@ public static class Program
                 case "click": Clica(GameObject.Find(arg)); break;
                 case "type":
                     string[] campo = arg.Split(' ', 2);
-                    var field = GameObject.Find(campo[0]).GetComponent<InputField>();
+                    var field = GameObject.Find(campo[0])?.GetComponent<InputField>();
+                    if (field == null) { Objeto(null); break; }
                     field.text = campo.Length > 1 ? campo[1] : string.Empty;
                     field.onEndEdit(field.text);
                     Quadros(1);
@@ -86,6 +93,7 @@ public static class Program
     /// <summary>The mouse goes down on the object for a frame, then its button or OnMouseUp runs.</summary>
     public static void Clica(GameObject objeto)
     {
+        if (objeto == null) { Objeto(null); return; }
         Input.mousePosition = objeto.transform.position;
         Input.mouseButtonDown = true;
         Quadros(1);

@@ -17,6 +17,7 @@ namespace UnityEngine
         internal static string pendingScene;
 
         public static string scene { get; private set; }
+        public static IEnumerable<string> scenes { get { return builders.Keys; } }
 
         public static void Register(string name, Action build) { builders[name] = build; }
 
