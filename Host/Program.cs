@@ -41,11 +41,7 @@ public static class Program
                 case "click": Clica(GameObject.Find(arg)); break;
                 case "type":
                     string[] campo = arg.Split(' ', 2);
-                    var field = GameObject.Find(campo[0])?.GetComponent<InputField>();
-                    if (field == null) { Objeto(null); break; }
-                    field.text = campo.Length > 1 ? campo[1] : string.Empty;
-                    field.onEndEdit(field.text);
-                    Quadros(1);
+                    Digita(campo[0], campo.Length > 1 ? campo[1] : string.Empty);
                     break;
                 case "connect":
                     new NetworkClient().Connect(NetworkManager.singleton.networkAddress, NetworkManager.singleton.networkPort);
@@ -101,6 +97,16 @@ public static class Program
         var botao = objeto.GetComponent<Button>();
         if (botao != null) botao.onClick();
         else objeto.SendMessage("OnMouseUp");
+        Quadros(1);
+    }
+
+    /// <summary>Types the text into the named field and ends the edit.</summary>
+    public static void Digita(string nome, string texto)
+    {
+        var field = GameObject.Find(nome)?.GetComponent<InputField>();
+        if (field == null) { Objeto(null); return; }
+        field.text = texto;
+        field.onEndEdit(texto);
         Quadros(1);
     }
 

@@ -7,13 +7,6 @@ using Xunit;
 
 public class RedeTestes
 {
-    static void Digita(string campo, string texto)
-    {
-        var field = Jogo.Pega<InputField>(campo);
-        field.text = texto;
-        field.onEndEdit(texto);
-    }
-
     /// <summary>From the menu, "create server": the network scene as host.</summary>
     static NetworkPlayer CriaServidor()
     {
@@ -41,8 +34,8 @@ public class RedeTestes
     public void MenuCriaServidorOuConectaComOEnderecoDigitado()
     {
         Jogo.Carrega("menu");
-        Digita("servidor", "localhost:7790");
-        Digita("servidor", string.Empty); // empty keeps the last address
+        Program.Digita("servidor", "localhost:7790");
+        Program.Digita("servidor", string.Empty); // empty keeps the last address
         Clica("criar_servidor");
         Jogo.Quadros(1);
         Assert.Equal("rede", EngineLoop.scene);
@@ -52,7 +45,7 @@ public class RedeTestes
         Assert.True(GameObject.Find("menu_proxima").activeSelf);
 
         Jogo.Carrega("menu");
-        Digita("servidor", "localhost:7791");
+        Program.Digita("servidor", "localhost:7791");
         Clica("conectar"); // no server on that port: back to the offline scene
         Jogo.Quadros(2);
         Assert.Equal("menu", EngineLoop.scene);
@@ -158,7 +151,7 @@ public class RedeTestes
     {
         CriaServidor();
         Principal.nomePrincipal = "Ana";
-        Digita("chat_texto", "oi");
+        Program.Digita("chat_texto", "oi");
         Principal.nomePrincipal = string.Empty;
         Assert.Equal("Ana: oi\n", Jogo.Pega<Text>("historico").text);
         Assert.Equal(string.Empty, Jogo.Pega<InputField>("chat_texto").text);

@@ -106,9 +106,8 @@ namespace UnityEngine
         {
             hit = new RaycastHit
             {
-                collider = GameObject.scene.Where(g => g.activeInHierarchy)
-                    .Select(g => g.GetComponent<Collider>())
-                    .Where(c => c != null && c.enabled && Math.Abs(c.transform.position.x - ray.origin.x) <= c.transform.localScale.x / 2 && Math.Abs(c.transform.position.y - ray.origin.y) <= c.transform.localScale.y / 2)
+                collider = Object.FindObjectsOfType<Collider>()
+                    .Where(c => c.enabled && Math.Abs(c.transform.position.x - ray.origin.x) <= c.transform.localScale.x / 2 && Math.Abs(c.transform.position.y - ray.origin.y) <= c.transform.localScale.y / 2)
                     .OrderBy(c => c.transform.position.z).FirstOrDefault()
             };
             return hit.collider != null;
