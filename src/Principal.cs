@@ -67,7 +67,10 @@ public class Principal : MonoBehaviour
         else
         {
             Debug.LogWarning("Principal >>> criando novo!!");
-            new Principal().Start();
+            // Made at run time it has none of the inspector references (material, track), so it
+            // stays disabled and starts no race.
+            instance = new GameObject("Principal").AddComponent<Principal>();
+            instance.enabled = false;
         }
     }
 

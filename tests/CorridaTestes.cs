@@ -30,6 +30,10 @@ public class CorridaTestes
         Assert.EndsWith(jogador.posicao + "º Lugar", mensagem);
         foreach (var carro in GameObject.FindGameObjectsWithTag("carro"))
             Assert.True(carro.GetComponent<ContaVoltas>().voltas >= 2, carro.name);
+
+        Jogo.Carrega("sobre"); // no Principal here: one is made that starts no race
+        Assert.False(Principal.GetInstance().enabled);
+        Jogo.Quadros(1);
     }
 
     [Fact]
