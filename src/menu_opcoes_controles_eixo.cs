@@ -69,7 +69,7 @@ public class menu_opcoes_controles_eixo : MonoBehaviour
 		
 	}
 	
-	void FixedUpdate (){
+	void Update (){
 
 		int direcao = opcao_inverter.GetComponent<Renderer>().enabled?-1:1;
 		
