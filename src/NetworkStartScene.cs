@@ -38,13 +38,13 @@ public class NetworkStartScene : MonoBehaviour
         {
             instance = this;
             int port = 7777;            
-            // An address given as "host:port" splits into both parts; int.Parse throws on a
-            // non-numeric port and the catch below only logs it.
+            // An address given as "host:port" splits into both parts; a non-numeric port keeps
+            // the default.
             string sLoc = NetworkEventos.serverLocation == null ? StartLocation : NetworkEventos.serverLocation;
             if (sLoc.Contains(":"))
             {
                 // Split(':')[1] takes only the second segment, so any further colons are dropped.
-                port = int.Parse(sLoc.Split(':')[1]);
+                port = int.TryParse(sLoc.Split(':')[1], out int portEndereco) ? portEndereco : port;
                 sLoc = sLoc.Split(':')[0];
             }
             
@@ -60,15 +60,15 @@ public class NetworkStartScene : MonoBehaviour
             {
                 if(StartAsServer)
                 {
-                    // The whole command line is split on '=' and segment 1 is parsed, which
-                    // assumes "port=" is the first '=' and the number runs to the next '='. The
-                    // inner repeat of the same Contains test is always true here.
+                    // The number is read from the argument that starts with "port="; a
+                    // non-numeric one keeps the default.
                     if(Environment.CommandLine.Contains("port="))
                     {
                         Debug.Log(">>> default server port "+port);
-                        if (Environment.CommandLine.Contains("port="))
+                        string argPort = Array.Find(Environment.GetCommandLineArgs(), a => a.StartsWith("port="));
+                        if (argPort != null)
                         {
-                            port = int.Parse(Environment.CommandLine.Split('=')[1]);
+                            port = int.TryParse(argPort.Substring(5), out int portArg) ? portArg : port;
                             Debug.Log(">>> param port received "+ port);
                         }
                         netManager.networkPort = port;                            

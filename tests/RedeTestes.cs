@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Networking;
@@ -63,6 +64,14 @@ public class RedeTestes
 
         Jogo.Carrega("rede"); // a client that finds no server
         Assert.Equal("menu", EngineLoop.scene);
+
+        // The dedicated server's build takes port= from its command line among other arguments.
+        var servidor = Process.Start(new ProcessStartInfo("dotnet", "Host.dll dedicado modo=1 port=7779 nome=x")
+            { WorkingDirectory = AppContext.BaseDirectory, RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true });
+        servidor.StandardInput.WriteLine("show");
+        servidor.StandardInput.Close();
+        Assert.StartsWith("scene dedicado", servidor.StandardOutput.ReadToEnd());
+        Assert.Contains("param port received 7779", servidor.StandardError.ReadToEnd());
     }
 
     [Fact]
