@@ -814,7 +814,7 @@ public partial class MoveCar : MonoBehaviour
                 }
             }
 
-            GUI.Label(new Rect( 20, Screen.height - 30, 200, 20 ), "RPM: " + scrWeel.rearWheel1.rpm.ToString("000.0f") );
+            GUI.Label(new Rect( 20, Screen.height - 30, 200, 20 ), "RPM: " + scrWeel.rearWheel1.rpm.ToString("000.0") );
 
             // Buttons are 20% of the width and 30% of the height. With steering buttons on,
             // accelerate moves up one slot: on a 1000 px screen, brake is at 700, right turn at

@@ -110,9 +110,8 @@ public class NetworkServerDedicated : MonoBehaviour
             // mudando de ok para jogando
             if (estadoJogo == EstadoJogo.OK)
             {
-                // A drop below the ready quorum falls back to PARADO, but the timeout check below
-                // still runs in the same frame on the old inicioJogoOk and can start the race
-                // regardless.
+                // A drop below the ready quorum falls back to PARADO, and the race starts only
+                // from OK.
                 if (!PlayersOk())
                 {
                     estadoJogo = EstadoJogo.PARADO;
@@ -120,7 +119,7 @@ public class NetworkServerDedicated : MonoBehaviour
                 }
 
                 TimeSpan span = now - inicioJogoOk;
-                if (span.TotalSeconds > TEMPO_LIMITE_JOGO_OK)
+                if (estadoJogo == EstadoJogo.OK && span.TotalSeconds > TEMPO_LIMITE_JOGO_OK)
                 {
                     PistaOk();
                     estadoJogo= EstadoJogo.JOGANDO;
