@@ -33,7 +33,6 @@ public class CorridaTestes
 
         Jogo.Carrega("sobre"); // no Principal here: one is made that starts no race
         Assert.False(Principal.GetInstance().enabled);
-        Jogo.Quadros(1);
     }
 
     [Fact]

@@ -66,7 +66,7 @@ public class RedeTestes
         Assert.Equal("menu", EngineLoop.scene);
 
         // The dedicated server's build takes port= from its command line among other arguments.
-        var servidor = Process.Start(new ProcessStartInfo("dotnet", "Host.dll dedicado modo=1 port=7779 nome=x")
+        using var servidor = Process.Start(new ProcessStartInfo("dotnet", "Host.dll dedicado modo=1 port=7779 nome=x")
             { WorkingDirectory = AppContext.BaseDirectory, RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true });
         servidor.StandardInput.WriteLine("show");
         servidor.StandardInput.Close();
