@@ -28,7 +28,7 @@ public partial class MoveCar : MonoBehaviour
             AudioListener audio_listener = GetComponent<AudioListener>();
             if (audio_listener.enabled)
             {
-                GetComponent<AudioSource>().volume = (float)0.1;
+                GetComponent<AudioSource>().volume = 0.1f;
             }
         }
 
@@ -754,7 +754,7 @@ public partial class MoveCar : MonoBehaviour
 
             // Gauge x is -1.27 up to 4:3. Wider screens scale it, so 16:9 gives -1.27 * 1.7778 /
             // 1.3333 ≈ -1.693.
-            var apRatio = (float)(Screen.width) / (float)(Screen.height);
+            var apRatio = (float)Screen.width / Screen.height;
             if(apRatio <= 4.0f / 3.0f)
             {
                 Util.SetLocalPositionX( velGaugeImg.transform, -1.27f );

@@ -55,7 +55,7 @@ public class NetworkServerDedicated : MonoBehaviour
     void Update()
     {
         DateTime now = DateTime.Now;
-        Estado = (EstadoJogo)estadoJogo+"";
+        Estado = estadoJogo+"";
         timerOk = estadoJogo == EstadoJogo.OK ? (int)(now - inicioJogoOk).TotalSeconds : 0;
         timerTerminou = estadoJogo == EstadoJogo.TERMINOU  ? (int)(now - inicioCorridaTerminou).TotalSeconds : 0;
         terminou = Principal.CorridaTerminou;
@@ -221,8 +221,8 @@ public class NetworkServerDedicated : MonoBehaviour
 
         // Both objects must exist in the scene; GameObject.Find returns null otherwise and the
         // later calls would throw.
-        GameObject objPista = GameObject.Find("pista") as GameObject;
-        GameObject objNetworkPista = GameObject.Find("network_pista") as GameObject;
+        GameObject objPista = GameObject.Find("pista");
+        GameObject objNetworkPista = GameObject.Find("network_pista");
 
         // exclui pista atual
         GameObject[] pieces = GameObject.FindGameObjectsWithTag("peca-pista");
@@ -263,7 +263,7 @@ public class NetworkServerDedicated : MonoBehaviour
 
     private void Posiciona(string nomeCarro, int pos)
     {
-        GameObject objPista = GameObject.Find("pista") as GameObject;
+        GameObject objPista = GameObject.Find("pista");
         
         Transform pos1 = objPista.transform.Find(nomeCarro);
         pos1.localPosition = Pista.Posicao[pos];

@@ -225,15 +225,15 @@ public class NetworkStartScene : MonoBehaviour
     {
         // dados dos jogadores
         GameObject[] djogador = new GameObject[11];
-        djogador[1] =  GameObject.Find ("dados_jogador (1)") as GameObject;
-        djogador[2] =  GameObject.Find ("dados_jogador (2)") as GameObject;
-        djogador[3] =  GameObject.Find ("dados_jogador (3)") as GameObject;
-        djogador[4] =  GameObject.Find ("dados_jogador (4)") as GameObject;
-        djogador[5] =  GameObject.Find ("dados_jogador (5)") as GameObject;
-        djogador[6] =  GameObject.Find ("dados_jogador (6)") as GameObject;
-        djogador[7] =  GameObject.Find ("dados_jogador (7)") as GameObject;
-        djogador[8] =  GameObject.Find ("dados_jogador (8)") as GameObject;
-        djogador[9] =  GameObject.Find ("dados_jogador (9)") as GameObject;
+        djogador[1] =  GameObject.Find ("dados_jogador (1)");
+        djogador[2] =  GameObject.Find ("dados_jogador (2)");
+        djogador[3] =  GameObject.Find ("dados_jogador (3)");
+        djogador[4] =  GameObject.Find ("dados_jogador (4)");
+        djogador[5] =  GameObject.Find ("dados_jogador (5)");
+        djogador[6] =  GameObject.Find ("dados_jogador (6)");
+        djogador[7] =  GameObject.Find ("dados_jogador (7)");
+        djogador[8] =  GameObject.Find ("dados_jogador (8)");
+        djogador[9] =  GameObject.Find ("dados_jogador (9)");
 
         return djogador;
     }

@@ -260,7 +260,7 @@ public class Pista : MonoBehaviour
         int m = 0;
 
         // nivel scales every speed by a tenth: level 7 gives straights 210 and fast curves 175.
-        float fNivel = float.Parse(string.Empty + nivel) * 0.1f;
+        float fNivel = nivel * 0.1f;
         float velRetilinea = 300 * fNivel;
         float velAltaCurva = 250 * fNivel;
         float velBaixaCurva = 200 * fNivel;

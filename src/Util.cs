@@ -26,7 +26,7 @@ public class Util : MonoBehaviour
             if (lastKey == key)
             {
                 // Reset so the release is reported only once.
-                lastKey = ((KeyCode)0);
+                lastKey = KeyCode.None;
                 return true;
             }
         }
