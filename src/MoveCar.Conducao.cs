@@ -84,8 +84,7 @@ public partial class MoveCar : MonoBehaviour
     {
         // Display speed unit: Rigidbody speed * 300/80, so 20 m/s shows as 75. GetVel uses the
         // same formula.
-        var a = (int)(GetComponent<Rigidbody>().velocity.magnitude * (300.0f / 80.0f));
-        return a;
+        return (int)(GetComponent<Rigidbody>().velocity.magnitude * (300.0f / 80.0f));
     }
 
     public int GetVoltas()
@@ -105,8 +104,7 @@ public partial class MoveCar : MonoBehaviour
     /// </summary>
     public int GetPonto()
     {
-        var ret = 0;
-        ret = Carrinho_PontoProx;
+        var ret = Carrinho_PontoProx;
 
         // -1 means not yet set. It starts one below the last point.
         if (pontoAnt == -1)
@@ -225,13 +223,8 @@ public partial class MoveCar : MonoBehaviour
     {
         if (Pista.uboundCaminhoPista == 0) return;
 
-        var a = GetCarrinho_left();
-        float Px, Py;
-        Px = Pista.CaminhoPista[Carrinho_pcNextStep].left;
-        var b = GetCarrinho_Top();
-        var Py1 = Pista.CaminhoPista[Carrinho_pcNextStep].Top;
-        Py = Py1 - b;
-        Px = Px - a;
+        float Px = Pista.CaminhoPista[Carrinho_pcNextStep].left - GetCarrinho_left();
+        float Py = Pista.CaminhoPista[Carrinho_pcNextStep].Top - GetCarrinho_Top();
         // Py is negated so the angle matches eulerAngles.y: 0 toward +z, 90 toward +x.
         var ang = CalculaAngulo(Px, -Py);
         int v1, v2, vtot;
@@ -290,7 +283,6 @@ public partial class MoveCar : MonoBehaviour
     {
         int idx = 0;
         float DistCalc;
-        int count, max, min;
         int NewCarrinh_Idx;
         int IdxP, IdxE, i;
 
@@ -298,9 +290,6 @@ public partial class MoveCar : MonoBehaviour
         {
             return;
         }
-        var a = Carrinho_PontoProx;
-        if (a < 0) { a = 0; }
-        if (a > Pista.uboundCaminhoPista) { a = Pista.uboundCaminhoPista; }
 
         if (!force && !Principal.Valendo)
         {
@@ -312,22 +301,9 @@ public partial class MoveCar : MonoBehaviour
         var primeiro = true;
         var NewCarrinh_Dist = 0.0f;
         NewCarrinh_Idx = 0;
-        if (idx == 0)
-        {
-            count = a;
-            max = Pista.uboundCaminhoPista;
-            min = 0;
-        }
-        else
-        {
-            count = 0;
-            max = a;
-            min = 0;
-        }
 
         if (Pista.uboundCaminhoPista == 0) return;
 
-        idx = 0;
         // Linear scan over every point, 0 to ubound inclusive. Ties keep the lower index.
         while (true)
         {
@@ -524,8 +500,7 @@ public partial class MoveCar : MonoBehaviour
 
     private float Dist2obj(float pObj1Top, float pObj1Left, float pObj2Top, float pObj2Left)
     {
-        var val1 = Mathf.Sqrt((pObj2Left - pObj1Left) * (pObj2Left - pObj1Left) + (pObj2Top - pObj1Top) * (pObj2Top - pObj1Top));
-        return val1;
+        return Mathf.Sqrt((pObj2Left - pObj1Left) * (pObj2Left - pObj1Left) + (pObj2Top - pObj1Top) * (pObj2Top - pObj1Top));
     }
 
     /// <summary>
@@ -876,8 +851,7 @@ public partial class MoveCar : MonoBehaviour
 
     private int GetVel()
     {
-        var vel = (int)((GetComponent<Rigidbody>().velocity.magnitude) * (300.0f / 80.0f));
-        return vel;
+        return (int)((GetComponent<Rigidbody>().velocity.magnitude) * (300.0f / 80.0f));
     }
 
     /// <summary>

@@ -302,7 +302,6 @@ public class NetworkServerDedicated : MonoBehaviour
 
         Transform carro = player.Find ("f1carroCap").Find ("Carro");
         MeshRenderer meshRender = carro.GetComponent<MeshRenderer>();
-        Shader s = meshRender.material.shader;
         meshRender.material.color = colorteste;
     }
 

@@ -90,9 +90,7 @@ public class Pista : MonoBehaviour
         prefabLargada = Resources.Load<GameObject>("prefab/f1largada");
         prefabWayPoint = Resources.Load<GameObject>("prefab/WayPoint");
 
-        int nivel = 0;
-
-        nivel = PlayerPrefs.GetInt("nivel");
+        int nivel = PlayerPrefs.GetInt("nivel");
 
         // A missing or zero "nivel" counts as 10, giving full AI speeds below (fNivel = 1.0).
         if (nivel == 0)
@@ -312,10 +310,9 @@ public class Pista : MonoBehaviour
                 CaminhoPista[yUbound].Top = ((y * tam) + _x) * l + m;
                 CaminhoPista[yUbound].left = ((x * tam) + _x) * k + m;
 
-                int tmp = CaminhoPista[yUbound].Angulo;
                 CriaPecaPista(objPista, prefabWayPoint,
                     new Vector3(CaminhoPista[yUbound].left, 0f, CaminhoPista[yUbound].Top),
-                    Quaternion.AngleAxis(tmp, Vector3.up));
+                    Quaternion.AngleAxis(CaminhoPista[yUbound].Angulo, Vector3.up));
                 break;
 
                 case 45: //-
@@ -337,10 +334,9 @@ public class Pista : MonoBehaviour
                 CaminhoPista[yUbound].Top = ((y * tam) + _x) * l + m;
                 CaminhoPista[yUbound].left = ((x * tam) - _x) * k + m;
 
-                tmp = CaminhoPista[yUbound].Angulo;
                 CriaPecaPista(objPista, prefabWayPoint,
                     new Vector3(CaminhoPista[yUbound].left, 0f, CaminhoPista[yUbound].Top),
-                    Quaternion.AngleAxis(tmp, Vector3.up));
+                    Quaternion.AngleAxis(CaminhoPista[yUbound].Angulo, Vector3.up));
                 break;
 
                 case 46: //.
@@ -362,10 +358,9 @@ public class Pista : MonoBehaviour
                 CaminhoPista[yUbound].Top = ((y * tam) - _x) * l + m;
                 CaminhoPista[yUbound].left = ((x * tam) - _x) * k + m;
 
-                tmp = CaminhoPista[yUbound].Angulo;							
                 CriaPecaPista(objPista, prefabWayPoint,						
                     new Vector3(CaminhoPista[yUbound].left, 0f, CaminhoPista[yUbound].Top),
-                    Quaternion.AngleAxis(tmp, Vector3.up));
+                    Quaternion.AngleAxis(CaminhoPista[yUbound].Angulo, Vector3.up));
 
                 break;
 
@@ -388,10 +383,9 @@ public class Pista : MonoBehaviour
                 CaminhoPista[yUbound].Top = ((y * tam) - _x) * l + m;
                 CaminhoPista[yUbound].left = ((x * tam) + _x) * k + m;
 
-                tmp = CaminhoPista[yUbound].Angulo;
                 CriaPecaPista(objPista, prefabWayPoint,
                     new Vector3(CaminhoPista[yUbound].left, 0f, CaminhoPista[yUbound].Top),
-                    Quaternion.AngleAxis(tmp, Vector3.up));
+                    Quaternion.AngleAxis(CaminhoPista[yUbound].Angulo, Vector3.up));
                 break;
 
                 // An unset cell sets PAngulo to -1, so the walk stops moving and repeats this cell
@@ -405,10 +399,9 @@ public class Pista : MonoBehaviour
                 CaminhoPista[yUbound].Top = (y * tam) * l + m;
                 CaminhoPista[yUbound].left = (x * tam) * k + m;
 
-                tmp = CaminhoPista[yUbound].Angulo;
                 CriaPecaPista(objPista, prefabWayPoint,
                     new Vector3(CaminhoPista[yUbound].left, 0f, CaminhoPista[yUbound].Top),
-                    Quaternion.AngleAxis(tmp, Vector3.up));
+                    Quaternion.AngleAxis(CaminhoPista[yUbound].Angulo, Vector3.up));
                 break;
 
                 default:
@@ -418,10 +411,9 @@ public class Pista : MonoBehaviour
                 CaminhoPista[yUbound].Top = (y * tam) * l + m;
                 CaminhoPista[yUbound].left = (x * tam) * k + m;
 
-                tmp = CaminhoPista[yUbound].Angulo;
                 CriaPecaPista(objPista, prefabWayPoint,
                     new Vector3(CaminhoPista[yUbound].left, 0f, CaminhoPista[yUbound].Top),
-                    Quaternion.AngleAxis(tmp, Vector3.up));
+                    Quaternion.AngleAxis(CaminhoPista[yUbound].Angulo, Vector3.up));
                 break;
             }
 

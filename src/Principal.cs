@@ -158,12 +158,9 @@ public class Principal : MonoBehaviour
     private void GravaPreferenciaCor()
     {
         Color cor = carro.GetColor("_Color");
-        string R = cor.r.ToString();
-        string G = cor.g.ToString();
-        string B = cor.b.ToString();
-        PlayerPrefs.SetString("cor_carro_principal_R", R);
-        PlayerPrefs.SetString("cor_carro_principal_G", G);
-        PlayerPrefs.SetString("cor_carro_principal_B", B);
+        PlayerPrefs.SetString("cor_carro_principal_R", cor.r.ToString());
+        PlayerPrefs.SetString("cor_carro_principal_G", cor.g.ToString());
+        PlayerPrefs.SetString("cor_carro_principal_B", cor.b.ToString());
     }    
 
     /// <summary>
