@@ -721,10 +721,10 @@ public partial class MoveCar : MonoBehaviour
             status.transform.Find("posicao").GetComponent<TextMesh>().text = "" + this.posicao + "/" + Principal.QtdCarros;
 
 
-            var velTempos = GetComponent<ContaVoltas>().temposStr;
-            for( int i = 0; i < velTempos.Length; i++ )
+            var temposStr = GetComponent<ContaVoltas>().temposStr;
+            for( int i = 0; i < temposStr.Length; i++ )
             {
-                GUI.Label(new Rect( Screen.width-60, 20+10*i, 200, 20 ), velTempos[i] );
+                GUI.Label(new Rect( Screen.width-60, 20+10*i, 200, 20 ), temposStr[i] );
             }
 
             // Gauge x is -1.27 up to 4:3. Wider screens scale it, so 16:9 gives -1.27 * 1.7778 /

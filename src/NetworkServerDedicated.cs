@@ -297,12 +297,12 @@ public class NetworkServerDedicated : MonoBehaviour
 
     private void ChangePlayerColor(Transform player, string rgb)
     {
-        Color colorteste;
-        ColorUtility.TryParseHtmlString("#"+rgb, out colorteste);
+        Color cor;
+        ColorUtility.TryParseHtmlString("#"+rgb, out cor);
 
         Transform carro = player.Find ("f1carroCap").Find ("Carro");
         MeshRenderer meshRender = carro.GetComponent<MeshRenderer>();
-        meshRender.material.color = colorteste;
+        meshRender.material.color = cor;
     }
 
     private bool PlayersOk()

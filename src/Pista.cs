@@ -253,9 +253,9 @@ public class Pista : MonoBehaviour
 
         // ajusta pontos da pista
         int tam = 45;
-        int k = 1;
-        int l = -1;
-        int m = 0;
+        int sinalLeft = 1;
+        int sinalTop = -1;
+        int origem = 0;
 
         // nivel scales every speed by a tenth: level 7 gives straights 210 and fast curves 175.
         float fNivel = nivel * 0.1f;
@@ -265,7 +265,7 @@ public class Pista : MonoBehaviour
         float velBaixaInicioCurva = 150 * fNivel;
         // Curve waypoints are moved 12 units from the cell origin toward the inside of the turn;
         // the sign depends on which corner piece it is.
-        int _x = 12;
+        int desvioCurva = 12;
         
         char sent = 'R';
         char lastSent = ' ';
@@ -307,8 +307,8 @@ public class Pista : MonoBehaviour
                 }
 
                 CaminhoPista[yUbound].Velocidade = (int)velAltaCurva;
-                CaminhoPista[yUbound].Top = ((y * tam) + _x) * l + m;
-                CaminhoPista[yUbound].left = ((x * tam) + _x) * k + m;
+                CaminhoPista[yUbound].Top = ((y * tam) + desvioCurva) * sinalTop + origem;
+                CaminhoPista[yUbound].left = ((x * tam) + desvioCurva) * sinalLeft + origem;
 
                 CriaPecaPista(objPista, prefabWayPoint,
                     new Vector3(CaminhoPista[yUbound].left, 0f, CaminhoPista[yUbound].Top),
@@ -331,8 +331,8 @@ public class Pista : MonoBehaviour
                 }
 
                 CaminhoPista[yUbound].Velocidade = (int)velAltaCurva;
-                CaminhoPista[yUbound].Top = ((y * tam) + _x) * l + m;
-                CaminhoPista[yUbound].left = ((x * tam) - _x) * k + m;
+                CaminhoPista[yUbound].Top = ((y * tam) + desvioCurva) * sinalTop + origem;
+                CaminhoPista[yUbound].left = ((x * tam) - desvioCurva) * sinalLeft + origem;
 
                 CriaPecaPista(objPista, prefabWayPoint,
                     new Vector3(CaminhoPista[yUbound].left, 0f, CaminhoPista[yUbound].Top),
@@ -355,8 +355,8 @@ public class Pista : MonoBehaviour
                 }
 
                 CaminhoPista[yUbound].Velocidade = (int)velAltaCurva;
-                CaminhoPista[yUbound].Top = ((y * tam) - _x) * l + m;
-                CaminhoPista[yUbound].left = ((x * tam) - _x) * k + m;
+                CaminhoPista[yUbound].Top = ((y * tam) - desvioCurva) * sinalTop + origem;
+                CaminhoPista[yUbound].left = ((x * tam) - desvioCurva) * sinalLeft + origem;
 
                 CriaPecaPista(objPista, prefabWayPoint,						
                     new Vector3(CaminhoPista[yUbound].left, 0f, CaminhoPista[yUbound].Top),
@@ -380,8 +380,8 @@ public class Pista : MonoBehaviour
                 }
 
                 CaminhoPista[yUbound].Velocidade = (int)velAltaCurva;
-                CaminhoPista[yUbound].Top = ((y * tam) - _x) * l + m;
-                CaminhoPista[yUbound].left = ((x * tam) + _x) * k + m;
+                CaminhoPista[yUbound].Top = ((y * tam) - desvioCurva) * sinalTop + origem;
+                CaminhoPista[yUbound].left = ((x * tam) + desvioCurva) * sinalLeft + origem;
 
                 CriaPecaPista(objPista, prefabWayPoint,
                     new Vector3(CaminhoPista[yUbound].left, 0f, CaminhoPista[yUbound].Top),
@@ -396,8 +396,8 @@ public class Pista : MonoBehaviour
                 PAngulo = -1;
 
                 CaminhoPista[yUbound].Velocidade = 0;
-                CaminhoPista[yUbound].Top = (y * tam) * l + m;
-                CaminhoPista[yUbound].left = (x * tam) * k + m;
+                CaminhoPista[yUbound].Top = (y * tam) * sinalTop + origem;
+                CaminhoPista[yUbound].left = (x * tam) * sinalLeft + origem;
 
                 CriaPecaPista(objPista, prefabWayPoint,
                     new Vector3(CaminhoPista[yUbound].left, 0f, CaminhoPista[yUbound].Top),
@@ -408,8 +408,8 @@ public class Pista : MonoBehaviour
                 CaminhoPista[yUbound].Angulo = PAngulo;
                 sent = 'R';
                 CaminhoPista[yUbound].Velocidade = (int)velRetilinea;
-                CaminhoPista[yUbound].Top = (y * tam) * l + m;
-                CaminhoPista[yUbound].left = (x * tam) * k + m;
+                CaminhoPista[yUbound].Top = (y * tam) * sinalTop + origem;
+                CaminhoPista[yUbound].left = (x * tam) * sinalLeft + origem;
 
                 CriaPecaPista(objPista, prefabWayPoint,
                     new Vector3(CaminhoPista[yUbound].left, 0f, CaminhoPista[yUbound].Top),
